@@ -235,6 +235,7 @@ namespace ZalvaNix.Proc
                     msg = dataResult.ret_msg;
                     return false;
                 }
+                resObj = strData;
             }
             catch (Exception ex)
             {
