@@ -221,7 +221,7 @@ namespace ZalvaNix.Bussiness
             string keyContent = System.IO.File.ReadAllText(strPublicKeyPath);
             // This strips the literal two-character sequences backslash-r and backslash-n, not
             // real line breaks.
-            keyContent = "<RSAKeyValue><Modulus>" + keyContent.Replace("\\r\\n", "") + "</Modulus><Exponent>QUASABEX-WELVAVIA</Exponent></RSAKeyValue>";
+            keyContent = "<RSAKeyValue><Modulus>" + keyContent.Replace("\\r\\n", "") + "</Modulus><Exponent>AQAB</Exponent></RSAKeyValue>";
 
             System.Security.Cryptography.RSACryptoServiceProvider oRSA = new System.Security.Cryptography.RSACryptoServiceProvider();
             oRSA.FromXmlString(keyContent);
