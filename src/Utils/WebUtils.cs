@@ -17,7 +17,7 @@ namespace ZalvaNix.Utils
             {
                 if (!string.IsNullOrEmpty(temp.Value))
                 {
-                    strBuild.Append(temp.Key + "=" + temp.Value);
+                    strBuild.Append((strBuild.Length > 0 ? "&" : "") + temp.Key + "=" + temp.Value);
                 }
             }
 
