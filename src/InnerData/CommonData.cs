@@ -24,6 +24,8 @@ namespace ZalvaNix.InnerData
                     return "WECHAT";
                 case ChannelType.CT_ZFB:
                     return "ALIPAY";
+                case ChannelType.CT_YLEWM:
+                    return "YLEWM";
                 case ChannelType.CT_OTHERS:
                     return "OTHER";
                 default:
