@@ -31,7 +31,7 @@ namespace ZalvaNix.Tests
         public void VipCertify_CertifiesTheCard()
         {
             var card = new { consumers_cardno = "6001", certify_type = "1" };
-            Assert.Equal("6001", (string)Call(PosProc.Func_VIPCERTIFY, FromDatabase(card))["consumers_cardno"]);
+            Assert.Equal("6001", (string)Call(PosProc.Func_VIPCERTIFY, FromRequest(Stand.AppKey, card))["consumers_cardno"]);
 
             var param = new InterfaceParam { Url = Stand.Url };
             Assert.True(PosBussiness.Proc_VIPCERTIFY(param, new P_VIPCERTIFY { consumers_cardno = "6002", certify_type = "1" }, out string res, out string msg), msg);
