@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
+using Gateway;
 using Xunit;
 using ZalvaNix.Bussiness;
 using ZalvaNix.InnerData;
@@ -17,11 +17,7 @@ namespace ZalvaNix.Tests
     {
         static string FreeUrl()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return "http://127.0.0.1:" + port + "/";
+            return "http://127.0.0.1:" + GatewayServer.FreePort() + "/";
         }
 
         /// <summary>

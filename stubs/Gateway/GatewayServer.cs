@@ -56,7 +56,7 @@ namespace Gateway
 
         public void Dispose() => listener.Close();
 
-        static int FreePort()
+        public static int FreePort()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
