@@ -20,9 +20,11 @@ namespace ZalvaNix.Tests
             return "http://127.0.0.1:" + GatewayServer.FreePort() + "/";
         }
 
+        static int unanswered;
+
         /// <summary>
         /// A loopback listener that answers each post with its token header and body, "|" between;
-        /// a body "empty" gets an empty reply.
+        /// a body "empty" gets an empty reply, and a body "unanswered" is counted and gets none.
         /// </summary>
         static HttpListener Echo(out string url)
         {
@@ -36,6 +38,11 @@ namespace ZalvaNix.Tests
                 {
                     HttpListenerContext context = listener.GetContext();
                     string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+                    if (body == "unanswered")
+                    {
+                        unanswered++;
+                        continue;
+                    }
                     byte[] reply = Encoding.UTF8.GetBytes(body == "empty" ? "" : context.Request.Headers["X-AuthorizationToken"] + "|" + body);
                     context.Response.OutputStream.Write(reply, 0, reply.Length);
                     context.Response.Close();
@@ -58,6 +65,10 @@ namespace ZalvaNix.Tests
                 Assert.Equal("|{\"b\":2}", response);
 
                 Assert.Equal("|a=1&b=2", PosBussiness.PostWebRequest(url, "a=1&b=2"));
+
+                // A post that timed out may have reached the gateway: it is not sent again.
+                Assert.False(PosBussiness.PostTrans_Json(url, "unanswered", ref response));
+                Assert.Equal(1, unanswered);
             }
 
             string unreachable = FreeUrl(), failed = "";

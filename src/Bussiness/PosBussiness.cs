@@ -74,9 +74,9 @@ namespace ZalvaNix.Bussiness
 
 
         /// <summary>
-        /// Posts through WebRequest with a 60 second timeout. On a WebException it sends the same
-        /// body exactly once more, which can repeat a non-idempotent request if the first one
-        /// reached the server. On failure, response carries the error text.
+        /// Posts through WebRequest with a 60 second timeout. On a WebException other than a
+        /// timeout it sends the same body exactly once more; a timed-out post may have reached the
+        /// server, so it is not sent again. On failure, response carries the error text.
         /// </summary>
         public static bool PostTrans_Json(string url, string data, ref string response)
         {
@@ -118,12 +118,12 @@ namespace ZalvaNix.Bussiness
                 CommonService.LogHelper.InfoInterface("接口接收 ", "[" + url + "]数据:" + response);
                 return true;
             }
-            catch (WebException)
+            catch (WebException first) when (first.Status != WebExceptionStatus.Timeout)
             {
                 try
                 {
                     CommonService.LogHelper.InfoInterface("接口异常再次发送 ", "[" + url + "]数据:" + data);
-                    //连接超时处理再次发送数据
+                    //连接异常处理再次发送数据（超时不再发送，对方可能已处理）
                     byte[] bytes = Encoding.UTF8.GetBytes(data);
 
                     if (url.StartsWith("https", StringComparison.OrdinalIgnoreCase))
