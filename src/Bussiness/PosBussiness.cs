@@ -110,10 +110,8 @@ namespace ZalvaNix.Bussiness
                 using (var stream = req.GetRequestStream())
                     stream.Write(bytes, 0, bytes.Length);
 
-                // The response and its reader are never disposed, so the connection is freed only
-                // when they are collected.
-                var res = new System.IO.StreamReader(req.GetResponse().GetResponseStream()).ReadToEnd().Trim();
-                response = res;
+                using (var webRes = req.GetResponse())
+                    response = new System.IO.StreamReader(webRes.GetResponseStream()).ReadToEnd().Trim();
 
                 CommonService.LogHelper.InfoInterface("接口接收 ", "[" + url + "]数据:" + response);
                 return true;
@@ -140,8 +138,8 @@ namespace ZalvaNix.Bussiness
                     using (var stream = req.GetRequestStream())
                         stream.Write(bytes, 0, bytes.Length);
 
-                    var res = new System.IO.StreamReader(req.GetResponse().GetResponseStream()).ReadToEnd().Trim();
-                    response = res;
+                    using (var webRes = req.GetResponse())
+                        response = new System.IO.StreamReader(webRes.GetResponseStream()).ReadToEnd().Trim();
 
                     CommonService.LogHelper.InfoInterface("接口异常再次接收 ", "数据:" + response);
                     return true;
