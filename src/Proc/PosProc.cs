@@ -33,7 +33,7 @@ namespace ZalvaNix.Proc
                 return false;
             }
 
-            if (string.IsNullOrEmpty(parm.TradeType))
+            if (parm == null || string.IsNullOrEmpty(parm.TradeType))
             {
                 msgInfo = ErrorMsg.E2001("接口操作类型错误！");
                 return false;
