@@ -193,7 +193,7 @@ namespace ZalvaNix.Bussiness
                     using (StreamReader sr = new StreamReader(webRes.GetResponseStream(), Encoding.UTF8))
                     {
                         //返回值
-                        retString = sr.ReadToEnd().ToString();
+                        retString = sr.ReadToEnd();
                     }
                 }
             }
