@@ -245,8 +245,6 @@ namespace ZalvaNix.Proc
             #endregion
 
 
-            InnerData.R_Innner_Resp respdata = new InnerData.R_Innner_Resp();   
-
             return isSuccess;
         }
         public static bool Func_POSPAY(InnerData.P_Innner_Request reqObj, out object resObj, out string msg)
