@@ -10,7 +10,8 @@ if [ ! -x /usr/lib/postgresql/15/bin/postgres ]; then
     DEBIAN_FRONTEND=noninteractive apt-get install -y postgresql-15
 fi
 pg_lsclusters -h | grep -q '^15 *main' || pg_createcluster 15 main
-pg_ctlcluster 15 main status >/dev/null || pg_ctlcluster 15 main start
+# a server that does not answer is started; a pid file left behind may name a live process that is not it
+pg_isready -q || pg_ctlcluster 15 main start
 
 as_postgres() { runuser -u postgres -- psql -v ON_ERROR_STOP=1 -qAt "$@"; }
 [ "$(as_postgres -c "SELECT 1 FROM pg_roles WHERE rolname = 'zalvanix'")" = 1 ] ||
